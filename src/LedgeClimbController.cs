@@ -24,6 +24,229 @@ public partial class LedgeClimbController : MonoBehaviour
 		DetachingFromMovingPlatform();
 	}
 
+	void Start()
+	{
+		lastPosition = transform.position;
+		animator = GetComponent<Animator>();
+		collisionLayers &= ~(1 << gameObject.layer);
+	}
+
+	void FixedUpdate()
+	{
+		// The body is picked in Update, so a fixed step before the first frame has nothing to move.
+		if (!characterController && !rigidBody)
+		{
+			return;
+		}
+
+		GetCharacterInfo();
+		LedgeDetection();
+		LedgeGrabbingAxisDetection();
+		GrabbingOn();
+		ClimbingOverLedge();
+		JumpingOffLedge();
+		GetLedgeSwitchInfo();
+		DropOffLedge();
+		PushOffLedge();
+		LeftMovement();
+		RightMovement();
+		SwitchingLedges();
+		ScriptWarning();
+	}
+
+	void GetCharacterInfo()
+	{
+		// The pivot is at the feet, so position + upHeight is the height of the hands while hanging.
+		GetColliderBounds();
+		upHeight = colliderTop - colliderBottom;
+		forwardLength = (colliderCenter - colliderBack) * 2;
+		rightWidth = transform.right * forwardLength.magnitude;
+		midSidePosChange = colliderCenter - transform.position;
+
+		directionVector = new Vector3(CF2Input.GetAxis("Horizontal"), 0, CF2Input.GetAxis("Vertical"));
+		// The movement since the last step, whole and along the ground.
+		posChange2 = transform.position - lastPosition;
+		posChange1 = new Vector3(posChange2.x, 0, posChange2.z);
+		rbPosYIncreasing = posChange2.y > 0;
+		lastPosition = transform.position;
+		currentStatesOfVariables.grounded = Physics.Linecast(colliderCenter, transform.position - upHeight * 0.05f, out hit, collisionLayers);
+
+		onLedgeHeight2 = climbingDetectors.onLedgeHeight;
+		topOfLedgeSurfaceDetectorHeight2 = climbingDetectors.topOfLedgeSurfaceDetectorHeight;
+		height2 = climbingDetectors.height;
+		length2 = climbingDetectors.length;
+		minDistFromGroundHeight2 = transform.up * climbingDetectors.minDistFromGroundHeight;
+		minDistFromGroundWidth2 = transform.right * climbingDetectors.minDistFromGroundWidth;
+		frontTopOfLedgeSurfaceDetectorsForward2 = transform.forward * climbingDetectors.frontTopOfLedgeSurfaceDetectorsForward;
+		spaceAboveHeadNeededToClimbUp2 = transform.up * climbingDetectors.spaceAboveHeadNeededToClimbUp;
+		ledgeDetectorHeight2 = transform.up * climbingDetectors.ledgeDetectorHeight;
+		ledgeDetectorForward2 = transform.forward * climbingDetectors.ledgeDetectorForward;
+		rodHoldingLedgeDetectorHeight2 = transform.up * climbingDetectors.rodHoldingLedgeDetectorHeight;
+		rodHoldingLedgeDetectorForward2 = transform.forward * climbingDetectors.rodHoldingLedgeDetectorForward;
+		maxSurfaceLevelHeight2 = transform.up * climbingDetectors.maxSurfaceLevelHeight;
+		spaceBelowNeededToGrabBackOnForward2 = transform.forward * walkingOffLedgeDetectors.spaceBelowNeededToGrabBackOnForward;
+		spaceBelowNeededToJump2 = transform.up * walkingOffLedgeDetectors.spaceBelowNeededToJump;
+		spaceInFrontNeededToGrabBackOn2 = transform.forward * walkingOffLedgeDetectors.spaceInFrontNeededToGrabBackOn;
+	}
+
+	// Casts down in front of the hands, moved sideways by side, for a ledge top from half the body's height
+	// above the hands to half of it below them.
+	bool LedgeTopInReach(Vector3 side)
+	{
+		return Physics.Linecast(transform.position + side + upHeight * 1.5f + forwardLength / 1.75f + ledgeDetectorHeight2 + ledgeDetectorForward2,
+		                        transform.position + side + upHeight * 0.5f + forwardLength / 1.75f + ledgeDetectorForward2, out hit, collisionLayers);
+	}
+
+	void LedgeDetection()
+	{
+		// A ledge top in reach at each hand and at the centre can be grabbed (climbPossible); once the hands
+		// are within a quarter of the body's height of it, it can be climbed over (climbable).
+		climbPossibleL = LedgeTopInReach(-rightWidth / 2);
+		climbableL = climbPossibleL && Mathf.Abs(hit.point.y - (transform.position + upHeight).y) <= upHeight.y / 4;
+		climbPossibleR = LedgeTopInReach(rightWidth / 2);
+		climbableR = climbPossibleR && Mathf.Abs(hit.point.y - (transform.position + upHeight).y) <= upHeight.y / 4;
+		climbPossible = LedgeTopInReach(Vector3.zero);
+		climbable = climbPossible && Mathf.Abs(hit.point.y - (transform.position + upHeight).y) <= upHeight.y / 4;
+		if (climbPossible)
+		{
+			playerPosY = hit.point.y - upHeight.y;
+		}
+
+		// Sideways, the ledge goes on past a hand (left, right) toward a point beside the character (lSide,
+		// rSide); a wall at the body's side stops the shimmy, and one beside the head the search for a ledge
+		// to hop to.
+		left = LedgeTopInReach(-rightWidth * 0.6f);
+		lSide = left ? transform.position - rightWidth / 2 : Vector3.zero;
+		right = LedgeTopInReach(rightWidth * 0.6f);
+		rSide = right ? transform.position + rightWidth / 2 : Vector3.zero;
+		stuckToLeft = Physics.Linecast(colliderCenter, colliderCenter - rightWidth * 0.6f, out hit, collisionLayers);
+		stuckToRight = Physics.Linecast(colliderCenter, colliderCenter + rightWidth * 0.6f, out hit, collisionLayers);
+		leftBlocked = Physics.Linecast(transform.position + upHeight * 1.1f, transform.position + upHeight * 1.1f - rightWidth, out hit, collisionLayers);
+		rightBlocked = Physics.Linecast(transform.position + upHeight * 1.1f, transform.position + upHeight * 1.1f + rightWidth, out hit, collisionLayers);
+
+		ledgeJumpPossible = !grabbedOn && !pullingUp && !inAirFromJumpingOffLedge;
+	}
+
+	void GrabbingOn()
+	{
+		// The grab that LedgeGrabbingAxisDetection found: the character takes the grab point at the ledge's
+		// hanging height and hangs there.
+		if (getOn && !grabbedOn && !pullingUp)
+		{
+			transform.position = new Vector3(playerPosXZ.x, playerPosY + onLedgeHeight2 / 10, playerPosXZ.z);
+			grabbedOn = true;
+			EnableAndDisableScripts();
+		}
+
+		// While hanging or pulling up, only this component moves a Rigidbody.
+		if (rigidBody)
+		{
+			rigidBody.useGravity = !grabbedOn && !pullingUp;
+			if (grabbedOn || pullingUp)
+			{
+				rigidBody.velocity = Vector3.zero;
+			}
+		}
+
+		if (grabbedOn && !switching)
+		{
+			transform.position = new Vector3(transform.position.x, playerPosY + onLedgeHeight2 / 10, transform.position.z);
+		}
+	}
+
+	void ClimbingOverLedge()
+	{
+		// Climbing over, once asked, switches the scripts as a grab does (unless hanging already did), carries
+		// the character up until its feet are at the ledge's top, then forward until its back stands on it.
+		if (getOn2 && !pullingUp)
+		{
+			if (!grabbedOn)
+			{
+				EnableAndDisableScripts();
+			}
+			grabbedOn = false;
+			pullingUp = true;
+		}
+
+		if (pullingUp)
+		{
+			if (transform.position.y < playerPosY + upHeight.y)
+			{
+				transform.position += upHeight / 20;
+				if (transform.position.y > playerPosY + upHeight.y)
+				{
+					transform.position = new Vector3(transform.position.x, playerPosY + upHeight.y, transform.position.z);
+				}
+			}
+			else if (!Physics.Linecast(colliderBack, colliderBack - midSidePosChange - upHeight * 0.05f, out hit, collisionLayers))
+			{
+				transform.position += forwardLength / 10;
+			}
+			else
+			{
+				// On the ledge's top the hang is over, and the scripts switched for it are switched back.
+				if (scriptsToDisableOnGrab != null)
+				{
+					foreach (string scriptToDisableOnGrab in scriptsToDisableOnGrab)
+					{
+						scriptToDisable = GetComponent(scriptToDisableOnGrab) as MonoBehaviour;
+						if (scriptToDisable)
+						{
+							scriptToDisable.enabled = true;
+						}
+					}
+				}
+				if (scriptsToEnableOnGrab != null)
+				{
+					foreach (string scriptToEnableOnGrab in scriptsToEnableOnGrab)
+					{
+						scriptToEnable = GetComponent(scriptToEnableOnGrab) as MonoBehaviour;
+						if (scriptToEnable)
+						{
+							scriptToEnable.enabled = false;
+						}
+					}
+				}
+				getOn = false;
+				getOn2 = false;
+				pullingUp = false;
+				grabbedOn = false;
+			}
+		}
+	}
+
+	void JumpingOffLedge()
+	{
+		// The jump off that LedgeGrabbingAxisDetection allowed: a hop forward and up off the edge, then a fall
+		// under gravity until the character lands or grabs a ledge.
+		if (canJumpOffLedge && currentStatesOfVariables.grounded && !inAirFromJumpingOffLedge)
+		{
+			jumpDir = forwardLength * 2 + upHeight;
+			canJumpOffLedge = false;
+			inAirFromJumpingOffLedge = true;
+			if (rigidBody)
+			{
+				rigidBody.velocity = jumpDir;
+			}
+		}
+		else if (inAirFromJumpingOffLedge)
+		{
+			if (grabbedOn || (currentStatesOfVariables.grounded && jumpDir.y < 0))
+			{
+				inAirFromJumpingOffLedge = false;
+				jumpDir = Vector3.zero;
+			}
+			else
+			{
+				jumpDir += Physics.gravity * Time.deltaTime;
+				if (characterController && characterController.enabled)
+				{
+					characterController.Move(jumpDir * Time.deltaTime);
+				}
+			}
+		}
+	}
+
 	void LedgeGrabbingAxisDetection()
 	{
 		if (CF2Input.GetAxisRaw("Horizontal") != 0 || CF2Input.GetAxisRaw("Vertical") != 0)
