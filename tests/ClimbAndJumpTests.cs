@@ -6,16 +6,27 @@ public class ClimbAndJumpTests
 	public ClimbAndJumpTests() => Scene.New();
 
 	[Fact]
-	public void StickUpWhileHangingClimbsOntoTheLedgesTop()
+	public void StickUpWhileHangingClimbsOntoTheLedgesTopAndSwitchesTheScriptsBack()
 	{
 		Scene.Wall();
-		LedgeClimbController character = Scene.Hanging();
+		LedgeClimbController character = Scene.Character(new Vector3(3, 1.8f, 0.5f));
+		Walking walking = character.gameObject.AddComponent<Walking>();
+		character.scriptsToDisableOnGrab = new[] { "Walking" };
+		Scene.Play(0, 1, 5);
+		Scene.Play(0, 0, 5);
+		bool walkingWhileHanging = walking.enabled;
 
 		Scene.Play(0, 1, 60);
 		Scene.Play(0, 0, 20);
 
+		Assert.False(walkingWhileHanging);
+		Assert.True(walking.enabled);
 		Assert.Equal(3, character.transform.position.y, 3);
 		Assert.InRange(character.transform.position.z, 1.5f, 2);
+	}
+
+	class Walking : MonoBehaviour
+	{
 	}
 
 	[Theory]
