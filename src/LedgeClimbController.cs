@@ -90,23 +90,22 @@ public partial class LedgeClimbController : MonoBehaviour
 	}
 
 	// Casts down in front of the hands, moved sideways by side, for a ledge top from half the body's height
-	// above the hands to half of it below them.
-	bool LedgeTopInReach(Vector3 side)
+	// above the hands to half of it below them; atHands tells whether it is within a quarter of it.
+	bool LedgeTopInReach(Vector3 side, out bool atHands)
 	{
-		return Physics.Linecast(transform.position + side + upHeight * 1.5f + forwardLength / 1.75f + ledgeDetectorHeight2 + ledgeDetectorForward2,
-		                        transform.position + side + upHeight * 0.5f + forwardLength / 1.75f + ledgeDetectorForward2, out hit, collisionLayers);
+		bool found = Physics.Linecast(transform.position + side + upHeight * 1.5f + forwardLength / 1.75f + ledgeDetectorHeight2 + ledgeDetectorForward2,
+		                              transform.position + side + upHeight * 0.5f + forwardLength / 1.75f + ledgeDetectorForward2, out hit, collisionLayers);
+		atHands = found && Mathf.Abs(hit.point.y - (transform.position + upHeight).y) <= upHeight.y / 4;
+		return found;
 	}
 
 	void LedgeDetection()
 	{
-		// A ledge top in reach at each hand and at the centre can be grabbed (climbPossible); once the hands
-		// are within a quarter of the body's height of it, it can be climbed over (climbable).
-		climbPossibleL = LedgeTopInReach(-rightWidth / 2);
-		climbableL = climbPossibleL && Mathf.Abs(hit.point.y - (transform.position + upHeight).y) <= upHeight.y / 4;
-		climbPossibleR = LedgeTopInReach(rightWidth / 2);
-		climbableR = climbPossibleR && Mathf.Abs(hit.point.y - (transform.position + upHeight).y) <= upHeight.y / 4;
-		climbPossible = LedgeTopInReach(Vector3.zero);
-		climbable = climbPossible && Mathf.Abs(hit.point.y - (transform.position + upHeight).y) <= upHeight.y / 4;
+		// A ledge top in reach at each hand and at the centre can be grabbed (climbPossible), and climbed over
+		// once it is at the hands (climbable).
+		climbPossibleL = LedgeTopInReach(-rightWidth / 2, out climbableL);
+		climbPossibleR = LedgeTopInReach(rightWidth / 2, out climbableR);
+		climbPossible = LedgeTopInReach(Vector3.zero, out climbable);
 		if (climbPossible)
 		{
 			playerPosY = hit.point.y - upHeight.y;
@@ -115,9 +114,9 @@ public partial class LedgeClimbController : MonoBehaviour
 		// Sideways, the ledge goes on past a hand (left, right) toward a point beside the character (lSide,
 		// rSide); a wall at the body's side stops the shimmy, and one beside the head the search for a ledge
 		// to hop to.
-		left = LedgeTopInReach(-rightWidth * 0.6f);
+		left = LedgeTopInReach(-rightWidth * 0.6f, out _);
 		lSide = left ? transform.position - rightWidth / 2 : Vector3.zero;
-		right = LedgeTopInReach(rightWidth * 0.6f);
+		right = LedgeTopInReach(rightWidth * 0.6f, out _);
 		rSide = right ? transform.position + rightWidth / 2 : Vector3.zero;
 		stuckToLeft = Physics.Linecast(colliderCenter, colliderCenter - rightWidth * 0.6f, out hit, collisionLayers);
 		stuckToRight = Physics.Linecast(colliderCenter, colliderCenter + rightWidth * 0.6f, out hit, collisionLayers);

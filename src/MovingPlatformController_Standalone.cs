@@ -22,7 +22,7 @@ public class MovingPlatformController_Standalone : MonoBehaviour {
 		bool hanging = GetComponent<LedgeClimbController>() && GetComponent<LedgeClimbController>().grabbedOn;
 
 		// While hanging, the wall right in front is what holds the character; otherwise what is under its feet
-		if((hanging && Physics.Raycast(bounds.center, transform.forward, out hit, bounds.extents.z + 0.25f, ~(1 << gameObject.layer))) || (!hanging && Physics.Raycast(bounds.center, -transform.up, out hit, bounds.extents.y + 0.1f, ~(1 << gameObject.layer)))) {
+		if((hanging && WallInFront(out hit)) || (!hanging && Physics.Raycast(bounds.center, -transform.up, out hit, bounds.extents.y + 0.1f, ~(1 << gameObject.layer)))) {
 			if(hit.transform.tag == movingPlatforms.movingPlatformTag) {
 				if(!emptyObject || emptyObject.transform.parent != hit.transform) {
 					LeavePlatform();
@@ -35,6 +35,12 @@ public class MovingPlatformController_Standalone : MonoBehaviour {
 				LeavePlatform();
 			}
 		}
+	}
+
+	// A wall right in front of the character
+	protected bool WallInFront (out RaycastHit hit) {
+		Bounds bounds = GetComponent<Collider>().bounds;
+		return Physics.Raycast(bounds.center, transform.forward, out hit, bounds.extents.z + 0.25f, ~(1 << gameObject.layer));
 	}
 
 	void LeavePlatform () {

@@ -13,7 +13,6 @@ public class PlayerController : MovingPlatformController_Standalone {
 		base.FixedUpdate();
 
 		RaycastHit hit;
-		Bounds bounds = GetComponent<Collider>().bounds;
-		climbableWallInFront = Physics.Raycast(bounds.center, transform.forward, out hit, bounds.extents.z + 0.25f, ~(1 << gameObject.layer)) && hit.transform.tag == climbableWallTag;
+		climbableWallInFront = WallInFront(out hit) && hit.transform.tag == climbableWallTag;
 	}
 }
