@@ -98,7 +98,7 @@ public partial class LedgeClimbController : MonoBehaviour {
 					//If every layer's hit and clear variables hold up, then the ledge hit points for the second forward (or next layer up for the 2nd and 3rd layers of detectors), or the first detector from the far while going back, will be calculated if there are no surface detector hits
 					if(l1SecondForwardHit == true && l1SecondForwardClear == true && l1FirstForwardHit == false && l1MiddleHit == false && l1FirstBackHit == false && l1SecondBackHit == false && l1ThirdBackHit == false && l1FirstForwardSurfaceDetectorsHit == false && l1MiddleSurfaceDetectorsHit == false && l1FirstBackSurfaceDetectorsHit == false && l1SecondBackSurfaceDetectorsHit == false && l1ThirdBackSurfaceDetectorsHit == false) {
 						// The target is lifted by a tenth of onLedgeHeight2, matching the height
-						// the player holds while shimmying (see line 176). For example,
+						// the player holds while shimmying (see LeftMovement). For example,
 						// onLedgeHeight2 = 5 puts it 0.5 above the hit point.
 						ledgeSwitchPoint = new Vector3(0, onLedgeHeight2 / 10, 0) + l1SecondForwardHitPoint;
 						currentLedgeSwitchPoint = ledgeSwitchPoint;
@@ -242,7 +242,7 @@ public partial class LedgeClimbController : MonoBehaviour {
 					//If every layer's hit and clear variables hold up, then the ledge hit points for the second forward (or next layer up for the 2nd and 3rd layers of detectors), or the first detector from the far while going back, will be calculated if there are no surface detector hits
 					if(r1SecondForwardHit == true && r1SecondForwardClear == true && r1FirstForwardHit == false && r1MiddleHit == false && r1FirstBackHit == false && r1SecondBackHit == false && r1ThirdBackHit == false && r1FirstForwardSurfaceDetectorsHit == false && r1MiddleSurfaceDetectorsHit == false && r1FirstBackSurfaceDetectorsHit == false && r1SecondBackSurfaceDetectorsHit == false && r1ThirdBackSurfaceDetectorsHit == false) {
 						// The target is lifted by a tenth of onLedgeHeight2, matching the height
-						// the player holds while shimmying (see line 176). For example,
+						// the player holds while shimmying (see RightMovement). For example,
 						// onLedgeHeight2 = 5 puts it 0.5 above the hit point.
 						ledgeSwitchPoint = new Vector3(0, onLedgeHeight2 / 10, 0) + r1SecondForwardHitPoint;
 						currentLedgeSwitchPoint = ledgeSwitchPoint;
