@@ -38,7 +38,7 @@ public partial class LedgeClimbController : MonoBehaviour {
 	float playerPosY;
 	Vector3 playerPosXZ;
 	internal bool grabbedOn;
-	bool getOn, getOn2, pullingUp, turnBack, back2, inMidAir, axisInUse;
+	bool getOn, getOnTop, pullingUp, turnBack, back2, inMidAir, axisInUse;
 	float jumpedOffTimer;
 	Vector3 jumpedOffDirection;
 	MonoBehaviour scriptToDisable, scriptToEnable;

@@ -196,7 +196,7 @@ public partial class LedgeClimbController : MonoBehaviour {
 							GetComponent<Animator>().speed = 1;
 						}
 						getOn = false;
-						getOn2 = false;
+						getOnTop = false;
 						pullingUp = false;
 						grabbedOn = false;
 						turnBack = false;
@@ -261,7 +261,7 @@ public partial class LedgeClimbController : MonoBehaviour {
 					GetComponent<Animator>().speed = 1;
 				}
 				getOn = false;
-				getOn2 = false;
+				getOnTop = false;
 				pullingUp = false;
 				grabbedOn = false;
 				turnBack = false;

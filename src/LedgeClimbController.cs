@@ -157,7 +157,7 @@ public partial class LedgeClimbController : MonoBehaviour
 	{
 		// Climbing over, once asked, switches the scripts as a grab does (unless hanging already did), carries
 		// the character up until its feet are at the ledge's top, then forward until its back stands on it.
-		if (getOn2 && !pullingUp)
+		if (getOnTop && !pullingUp)
 		{
 			if (!grabbedOn)
 			{
@@ -207,7 +207,7 @@ public partial class LedgeClimbController : MonoBehaviour
 					}
 				}
 				getOn = false;
-				getOn2 = false;
+				getOnTop = false;
 				pullingUp = false;
 				grabbedOn = false;
 			}
@@ -378,7 +378,7 @@ public partial class LedgeClimbController : MonoBehaviour
 							// hanging it also needs Vertical at 0.5 or more and the in-air option.
 							if ((!grabbedOn && climbingDetectors.allowClimbingOverLedgesIfOnGround) || (grabbedOn && CF2Input.GetAxisRaw("Vertical") >= 0.5f && climbingDetectors.allowClimbingOverLedgesIfInAir))
 							{
-								getOn2 = true;
+								getOnTop = true;
 							}
 						}
 					}
@@ -517,7 +517,7 @@ public partial class LedgeClimbController : MonoBehaviour
 			}
 
 			getOn = false;
-			getOn2 = false;
+			getOnTop = false;
 			pullingUp = false;
 			grabbedOn = false;
 			turnBack = false;
