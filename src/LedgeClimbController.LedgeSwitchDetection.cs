@@ -569,7 +569,7 @@ public partial class LedgeClimbController : MonoBehaviour {
 						movementSpeed = movingDetectors.moveSpeed;
 					}
 					//Calculates the player's movement vector and multiplies it by the movement speed and directionVector magnitude. Also adds some height to simulate climbing up until the y position reaches the onLedgeHeight - remember that posChange2 is the last movement vector.
-					movementVector = (new Vector3(rSide.x, playerPosY + onLedgeHeight2 / 10, rSide.z) - transform.position + posChange2).normalized * (movementSpeed * directionVector.magnitude);
+					movementVector = (new Vector3(rSide.x, playerPosY + onLedgeHeight2 / 10, rSide.z) - (transform.position + posChange2)).normalized * (movementSpeed * directionVector.magnitude);
 					//Moves and stuff
 					if(characterController && characterController.enabled) {
 						// The CharacterController is preferred when present and enabled; the

@@ -731,7 +731,7 @@ public partial class LedgeClimbController : MonoBehaviour
 
 					// The direction points toward the left ledge point at hanging height. Its
 					// length is the speed scaled by how far the stick is pushed.
-					movementVector = (new Vector3(lSide.x, playerPosY + onLedgeHeight2 / 10, lSide.z) - transform.position + posChange2).normalized * (movementSpeed * directionVector.magnitude);
+					movementVector = (new Vector3(lSide.x, playerPosY + onLedgeHeight2 / 10, lSide.z) - (transform.position + posChange2)).normalized * (movementSpeed * directionVector.magnitude);
 
 					if (characterController && characterController.enabled)
 					{
